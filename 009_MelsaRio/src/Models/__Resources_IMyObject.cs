@@ -1,0 +1,57 @@
+using RenleLix.NORSARIX.Utils.Paging;
+using RenleLix.NORSARIX.Model.Attributes;
+using RenleLix.NORSARIX.Model.Services;
+namespace MelsaRio.Models
+{
+	internal class __Resources_IMyObject
+	{
+		public static string DisplayName
+		{
+			get
+			{
+				return RenleLix.NORSARIX.SR.T("MyObject");
+			}
+		}
+		public static string P_Uid_DisplayName
+		{
+			get
+			{
+				return RenleLix.NORSARIX.SR.T("Уникальный идентификатор");
+			}
+		}
+		public static string P_Name_DisplayName
+		{
+			get
+			{
+				return RenleLix.NORSARIX.SR.T("Наименование");
+			}
+		}
+		public static string P_CreationDate_DisplayName
+		{
+			get
+			{
+				return RenleLix.NORSARIX.SR.T("Дата создания");
+			}
+		}
+		public static string P_CreationAuthor_DisplayName
+		{
+			get
+			{
+				return RenleLix.NORSARIX.SR.T("Автор создания");
+			}
+		}
+		public static string P_ChangeDate_DisplayName
+		{
+			get
+			{
+				return RenleLix.NORSARIX.SR.T("Дата изменения");
+			}
+		}
+		public static string P_ChangeAuthor_DisplayName
+		{
+			get
+			{
+				return RenleLix.NORSARIX.SR.T("Автор изменения");
+			}
+		}	}
+}
