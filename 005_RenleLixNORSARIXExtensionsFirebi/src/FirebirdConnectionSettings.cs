@@ -88,8 +88,8 @@ namespace RenleLix.NORSARIX.Extensions.Firebird
 		[XmlElement]
 		public FirebirdServerType ServerType
 		{
-			get { return _builder.ServerType; }
-			set { _builder.ServerType = value; }
+			get { return (FirebirdServerType)_builder.ServerType; }
+			set { _builder.ServerType = (FbServerType)value; }
 		}
 
 		/// <summary>

@@ -115,8 +115,8 @@ namespace RenleLix.NORSARIX.Extensions.Firebird
 						Projections.SqlFunction("substring",
 							NHibernateUtil.String,
 							propertyProjection,
-							Projections.SqlProjection("1 as From_Index_"),
-							Projections.SqlProjection("100 as Length_Index_")))
+							Projections.SqlProjection("1 as From_Index_", new[] { "From_Index_" }, new IType[] { NHibernateUtil.Int32 }),
+							Projections.SqlProjection("100 as Length_Index_", new[] { "Length_Index_" }, new IType[] { NHibernateUtil.Int32 })))
 					);
 			}
 			return propertyProjection;
@@ -132,8 +132,8 @@ namespace RenleLix.NORSARIX.Extensions.Firebird
 				Projections.SqlFunction("substring",
 					NHibernateUtil.String,
 					propertyProjection,
-					Projections.SqlProjection("1 as From_Index_"),
-					Projections.SqlProjection($"{maxLength} as Length_Index_")));
+					Projections.SqlProjection("1 as From_Index_", new[] { "From_Index_" }, new IType[] { NHibernateUtil.Int32 }),
+					Projections.SqlProjection($"{maxLength} as Length_Index_", new[] { "Length_Index_" }, new IType[] { NHibernateUtil.Int32 })));
 		}
 
 		public override string GuidQuerySintaxis(Guid guid)

@@ -17,7 +17,7 @@ namespace RenleLix.NORSARIX.Extensions.Firebird
     using NHibernate.Type;
     using NHibernate.Util;
 
-    internal class FirebirdSequenceHiLoGenerator : TransactionHelper, IPersistentIdentifierGenerator, IConfigurable
+    internal class FirebirdSequenceHiLoGenerator : TransactionHelper, IPersistentIdentifierGenerator, NHibernate.Id.IConfigurable
     {
         private static readonly ILogger Log = Logger.GetLogger(typeof(FirebirdSequenceHiLoGenerator));
 

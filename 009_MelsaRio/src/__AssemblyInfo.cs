@@ -2,6 +2,7 @@ using System;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
+using System.Security;
 using System.Security.Permissions;
 using RenleLix.NORSARIX.Model.Attributes;
 using RenleLix.NORSARIX.Model.Metadata;
