@@ -1,0 +1,63 @@
+using System;
+using System.IO;
+using NUnit.Framework;
+using RenleLix.NORSARIX.Configuration;
+using RenleLix.NORSARIX.Extensions.Firebird;
+
+namespace Tests
+{
+    public class FirebirdProviderTests
+    {
+        internal static string Password { get { return Environment.GetEnvironmentVariable("FIREBIRD_PASSWORD") ?? "masterkey"; } }
+
+        internal static string NewDatabase()
+        {
+            var dir = Path.Combine(Path.GetTempPath(), "fbtests");
+            if (!Directory.Exists(dir))
+            {
+                Directory.CreateDirectory(dir);
+                new Mono.Unix.UnixDirectoryInfo(dir).FileAccessPermissions = Mono.Unix.FileAccessPermissions.AllPermissions;
+            }
+            return string.Format("DataSource=localhost;Database={0};User=SYSDBA;Password={1}", Path.Combine(dir, Guid.NewGuid().ToString("N") + ".fdb"), Password);
+        }
+
+        [Test]
+        public void InitCreatesTheDatabaseAndDeclaresTheUdfs()
+        {
+            var provider = new FirebirdProvider();
+            var settings = (MainBaseSettingsSection)provider.CreateSettings();
+            settings.ConnectionString = NewDatabase();
+            provider.Configure(settings, new RuntimeConfiguration());
+            provider.Init();
+            using (var transform = provider.CreateTransformationProvider())
+            {
+                Assert.AreEqual(1, Convert.ToInt32(transform.ExecuteScalar("select count(*) from RDB$FUNCTIONS where RDB$FUNCTION_NAME = 'ADDSECOND'")));
+                Assert.That(transform.GetDatabaseServerVersion(), Does.StartWith("FireBird v.3"));
+            }
+        }
+
+        [Test]
+        public void ConnectionStringGetsPoolAndCharsetDefaultsOnlyWhereMissing()
+        {
+            var provider = new FirebirdProvider();
+            var settings = new MainBaseSettingsSection { ConnectionString = "DataSource=localhost;Database=x.fdb" };
+            provider.Configure(settings, new RuntimeConfiguration());
+            StringAssert.Contains("UNICODE_FSS", provider.ConnectionString);
+            StringAssert.Contains("max pool size", provider.ConnectionString.ToLower());
+            settings.ConnectionString += ";Charset=WIN1251";
+            StringAssert.Contains("WIN1251", provider.ConnectionString);
+        }
+
+        [Test]
+        public void ConnectionFailureAfterItsAttemptsThrows()
+        {
+            var provider = new FirebirdProvider();
+            var settings = (MainBaseSettingsSection)provider.CreateSettings();
+            settings.ConnectionString = "DataSource=localhost;Port=1;Database=/tmp/none.fdb;User=SYSDBA;Password=x";
+            settings.ConnectionAttemptCount = 2;
+            settings.ConnectionAttemptInverval = 0;
+            provider.Configure(settings, new RuntimeConfiguration());
+            Assert.Throws<InvalidOperationException>(() => provider.Init());
+        }
+    }
+}
