@@ -149,6 +149,8 @@ namespace RenleLix.NORSARIX.Runtime.Db
                     References<Security.Models.User>(Member<object>(property.Name)).Column(property.FieldName).Not.LazyLoad();
                 else if (property.ClrType == typeof(bool))
                     Map(Member<object>(property.Name)).Column(property.FieldName).CustomType<BoolAsSmallIntType>();
+                else if (property.ClrType == typeof(Guid))
+                    Map(Member<object>(property.Name)).Column(property.FieldName).CustomType<GuidAsNetBytesType>();
                 else
                     Map(Member<object>(property.Name)).Column(property.FieldName);
             }
@@ -166,17 +168,17 @@ namespace RenleLix.NORSARIX.Runtime.Db
     /// <summary>Keeps a bool in the SMALLINT column that the dialects give booleans.</summary>
     public class BoolAsSmallIntType : NHibernate.UserTypes.IUserType
     {
-        public NHibernate.SqlTypes.SqlType[] SqlTypes { get { return new[] { new NHibernate.SqlTypes.SqlType(DbType.Int16) }; } }
-        public Type ReturnedType { get { return typeof(bool); } }
+        public virtual NHibernate.SqlTypes.SqlType[] SqlTypes { get { return new[] { new NHibernate.SqlTypes.SqlType(DbType.Int16) }; } }
+        public virtual Type ReturnedType { get { return typeof(bool); } }
         public bool IsMutable { get { return false; } }
         public new bool Equals(object x, object y) { return object.Equals(x, y); }
         public int GetHashCode(object x) { return x.GetHashCode(); }
-        public object NullSafeGet(IDataReader rs, string[] names, object owner)
+        public virtual object NullSafeGet(IDataReader rs, string[] names, object owner)
         {
             var value = rs[rs.GetOrdinal(names[0])];
             return value != DBNull.Value && Convert.ToInt32(value) != 0;
         }
-        public void NullSafeSet(IDbCommand cmd, object value, int index)
+        public virtual void NullSafeSet(IDbCommand cmd, object value, int index)
         {
             ((IDataParameter)cmd.Parameters[index]).Value = (short)(value is bool && (bool)value ? 1 : 0);
         }
@@ -184,5 +186,32 @@ namespace RenleLix.NORSARIX.Runtime.Db
         public object Replace(object original, object target, object owner) { return original; }
         public object Assemble(object cached, object owner) { return cached; }
         public object Disassemble(object value) { return value; }
+    }
+
+    /// <summary>
+    /// Keeps a Guid's bytes in the order of Guid.ToByteArray(), the order that the providers' Guid
+    /// query syntax expects; the client itself writes the RFC 4122 order, so values pass it swapped.
+    /// </summary>
+    public class GuidAsNetBytesType : BoolAsSmallIntType
+    {
+        public override NHibernate.SqlTypes.SqlType[] SqlTypes { get { return new[] { new NHibernate.SqlTypes.SqlType(DbType.Guid) }; } }
+        public override Type ReturnedType { get { return typeof(Guid); } }
+        public override object NullSafeGet(IDataReader rs, string[] names, object owner)
+        {
+            var value = rs[rs.GetOrdinal(names[0])];
+            return value == DBNull.Value ? null : (object)Swap((Guid)value);
+        }
+        public override void NullSafeSet(IDbCommand cmd, object value, int index)
+        {
+            ((IDataParameter)cmd.Parameters[index]).Value = value == null ? DBNull.Value : (object)Swap((Guid)value);
+        }
+        private static Guid Swap(Guid guid)
+        {
+            var bytes = guid.ToByteArray();
+            Array.Reverse(bytes, 0, 4);
+            Array.Reverse(bytes, 4, 2);
+            Array.Reverse(bytes, 6, 2);
+            return new Guid(bytes);
+        }
     }
 }

@@ -294,7 +294,7 @@ namespace RenleLix.NORSARIX.Runtime.Db.Migrator.Providers
 
         public IDataReader ExecuteQuery(string sql, Dictionary<string, object> parameters = null)
         {
-            using (var command = Command(sql, parameters)) return command.ExecuteReader();
+            return Command(sql, parameters).ExecuteReader();
         }
 
         public void BeginTransaction() { if (transaction == null) transaction = Connection.BeginTransaction(); }

@@ -93,6 +93,7 @@ namespace RenleLix.NORSARIX.Model.Metadata
         public Type Type { get; set; }
         public Type FilterType { get; set; }
         public List<EntityPropertyMetadata> Properties { get; } = new List<EntityPropertyMetadata>();
+        public EntityPropertyMetadata TitleProperty { get; set; }
 
         public static EntityMetadata For(Type type)
         {
@@ -117,6 +118,7 @@ namespace RenleLix.NORSARIX.Model.Metadata
                 metadata.Properties.Add(new EntityPropertyMetadata
                 {
                     Name = property.Name,
+                    TypeUid = new Guid(property.GetCustomAttribute<PropertyAttribute>()?.TypeUids[0] ?? Guid.Empty.ToString()),
                     FieldName = settings.FieldName,
                     ClrType = clr,
                     DbType = isUser ? DbType.Int64 : settings.DbType(clr),
@@ -128,6 +130,8 @@ namespace RenleLix.NORSARIX.Model.Metadata
                     ParentColumnName = user?.ParentColumnName,
                     ChildColumnName = user?.ChildColumnName,
                 });
+                if (property.GetCustomAttribute<UidAttribute>()?.Uid == entityType.GetCustomAttribute<TitlePropertyAttribute>()?.Uid)
+                    metadata.TitleProperty = metadata.Properties.Last();
             }
             return metadata;
         }
@@ -190,7 +194,7 @@ namespace RenleLix.NORSARIX.Model.Attributes
     public class EntityMetadataTypeAttribute : Attribute { public EntityMetadataTypeAttribute(EntityMetadataType type) { } }
     public class MetadataTypeAttribute : Attribute { public MetadataTypeAttribute(Type type) { } }
     public class MetadataAccessLevelAttribute : Attribute { public MetadataAccessLevelAttribute(MetadataAccessLevel level) { } }
-    public class TitlePropertyAttribute : Attribute { public TitlePropertyAttribute(string uid) { } }
+    public class TitlePropertyAttribute : Attribute { public TitlePropertyAttribute(string uid) { Uid = uid; } public string Uid { get; } }
     public class TableViewAttribute : Attribute { public TableViewAttribute(string xml) { } }
     public class DisplayFormatAttribute : Attribute { public DisplayFormatAttribute(string format) { } }
     public class ShowInCatalogListAttribute : Attribute { }
@@ -199,7 +203,7 @@ namespace RenleLix.NORSARIX.Model.Attributes
     public class FilterForAttribute : Attribute { public FilterForAttribute(Type type) { } }
     public class EntityPropertyAttribute : Attribute { }
     public class SystemPropertyAttribute : Attribute { }
-    public class PropertyAttribute : Attribute { public PropertyAttribute(params string[] typeUids) { } }
+    public class PropertyAttribute : Attribute { public PropertyAttribute(params string[] typeUids) { TypeUids = typeUids; } public string[] TypeUids { get; } }
     public class PropertyHandlerAttribute : Attribute { public PropertyHandlerAttribute(string uid) { } }
     public class OrderAttribute : Attribute { public OrderAttribute(int order) { } }
     public class FastSearchAttribute : Attribute { public FastSearchAttribute(bool value) { } }

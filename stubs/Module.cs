@@ -158,6 +158,8 @@ namespace RenleLix.NORSARIX.Model.Managers
         public virtual IList<T> Find(IEntityFilter filter = null)
         {
             var criteria = Session.CreateCriteria(ImplementationType);
+            var provider = Locator.GetServiceNotNull<Runtime.Providers.NHProvider>();
+            var metadata = EntityMetadata.For(ImplementationType);
             if (filter != null)
             {
                 var filterInterface = filter.GetType().GetInterfaces().First(i => typeof(IEntityFilter).IsAssignableFrom(i) && i != typeof(IEntityFilter));
@@ -166,7 +168,8 @@ namespace RenleLix.NORSARIX.Model.Managers
                     var value = property.GetValue(filter);
                     var range = value as DateTimeRange;
                     if (value == null || value is System.Collections.IEnumerable && !(value is string)) continue;
-                    if (value is string) criteria.Add(Restrictions.InsensitiveLike(property.Name, (string)value, MatchMode.Anywhere));
+                    if (value is string) criteria.Add(Restrictions.InsensitiveLike(provider.GenerateComparableStringProjection(Projections.Property(property.Name)), (string)value, MatchMode.Anywhere));
+                    else if (value is Guid) criteria.Add(Expression.Sql("{alias}." + metadata.Properties.First(p => p.Name == property.Name).FieldName + " = " + provider.GuidQuerySintaxis((Guid)value)));
                     else if (range != null)
                     {
                         if (range.From.HasValue) criteria.Add(Restrictions.Ge(property.Name, range.From.Value));
@@ -176,6 +179,7 @@ namespace RenleLix.NORSARIX.Model.Managers
                     else criteria.Add(Restrictions.Eq(property.Name, value));
                 }
             }
+            if (metadata.TitleProperty != null) criteria.AddOrder(Order.Asc(provider.GenerateOrderByProjection(metadata, metadata.TitleProperty)));
             return criteria.AddOrder(Order.Asc("Id")).List().Cast<T>().ToList();
         }
     }

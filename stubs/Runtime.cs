@@ -83,6 +83,7 @@ namespace RenleLix.NORSARIX.Runtime
         {
             Locator.AddService<IRuntimeApplication>(this);
             Locator.AddService<ISessionProvider>(this);
+            Locator.AddService<Providers.NHProvider>(Provider);
             Provider.Init();
             Locator.AddService<ITransformationProvider>(TransformationProvider);
             DbUpdateRunner.Update(Provider.Uid, TransformationProvider, Configuration.EntityTypes);
