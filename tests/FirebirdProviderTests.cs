@@ -3,6 +3,7 @@ using System.IO;
 using NUnit.Framework;
 using RenleLix.NORSARIX.Configuration;
 using RenleLix.NORSARIX.Extensions.Firebird;
+using RenleLix.NORSARIX.Runtime.Db;
 
 namespace Tests
 {
@@ -33,6 +34,48 @@ namespace Tests
             {
                 Assert.AreEqual(1, Convert.ToInt32(transform.ExecuteScalar("select count(*) from RDB$FUNCTIONS where RDB$FUNCTION_NAME = 'ADDSECOND'")));
                 Assert.That(transform.GetDatabaseServerVersion(), Does.StartWith("FireBird v.3"));
+            }
+        }
+
+        [Test]
+        public void DropOnStartGivesAFreshDatabase()
+        {
+            var database = NewDatabase();
+            foreach (var drop in new[] { false, true })
+            {
+                var provider = new FirebirdProvider();
+                var settings = (MainBaseSettingsSection)provider.CreateSettings();
+                settings.ConnectionString = database;
+                settings.DropDatabaseOnStart = drop;
+                provider.Configure(settings, new RuntimeConfiguration());
+                provider.Init();
+                using (var transform = provider.CreateTransformationProvider())
+                {
+                    Assert.IsFalse(transform.TableExists("Kept"), "the table of the first start is dropped with its database");
+                    transform.ExecuteNonQuery("create table Kept (Id integer)");
+                }
+                FirebirdSql.Data.FirebirdClient.FbConnection.ClearAllPools();
+            }
+        }
+
+        [Test]
+        public void CoreUpdateCreatesTheSequenceOnceAndSetsIsGroupFromParent()
+        {
+            var provider = new FirebirdProvider();
+            var settings = (MainBaseSettingsSection)provider.CreateSettings();
+            settings.ConnectionString = NewDatabase();
+            provider.Configure(settings, new RuntimeConfiguration());
+            provider.Init();
+            using (var transform = provider.CreateTransformationProvider())
+            {
+                Assert.IsTrue(DbUpdateRunner.Update(FirebirdProvider.UID, transform, new Type[0]));
+                Assert.AreEqual(1, Convert.ToInt32(transform.ExecuteScalar("select count(*) from RDB$GENERATORS where RDB$GENERATOR_NAME = 'HIBERNATE_SEQUENCE'")));
+                transform.ExecuteNonQuery("insert into Roles (Id, Name, IsGroup) values (1, 'group', 0)");
+                transform.ExecuteNonQuery("insert into Roles (Id, Name, Parent, IsGroup) values (2, 'member', 1, 0)");
+
+                Assert.IsFalse(DbUpdateRunner.Update(FirebirdProvider.UID, transform, new Type[0]));
+                Assert.AreEqual(1, Convert.ToInt32(transform.ExecuteScalar("select IsGroup from Roles where Id = 1")));
+                Assert.AreEqual(0, Convert.ToInt32(transform.ExecuteScalar("select IsGroup from Roles where Id = 2")));
             }
         }
 
