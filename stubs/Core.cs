@@ -82,11 +82,19 @@ namespace RenleLix.NORSARIX.ComponentModel
     {
         public static IEnumerable<T> GetExtensions<T>()
         {
-            return AppDomain.CurrentDomain.GetAssemblies()
-                .Where(a => !a.IsDynamic)
-                .SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); } })
-                .Where(t => !t.IsAbstract && typeof(T).IsAssignableFrom(t) && t.IsDefined(typeof(ComponentAttribute), false))
+            return Types().Where(t => !t.IsAbstract && typeof(T).IsAssignableFrom(t) && t.IsDefined(typeof(ComponentAttribute), false))
                 .Select(t => (T)Activator.CreateInstance(t, true));
+        }
+
+        /// <summary>The types of the application's assemblies: those of its folder and bin, loaded where they are not yet.</summary>
+        public static IEnumerable<Type> Types()
+        {
+            var domain = AppDomain.CurrentDomain;
+            foreach (var dir in new[] { domain.BaseDirectory, domain.RelativeSearchPath }.Where(d => d != null).Select(d => System.IO.Path.Combine(domain.BaseDirectory, d)).Where(System.IO.Directory.Exists))
+                foreach (var file in System.IO.Directory.GetFiles(dir, "*.dll"))
+                    try { Assembly.Load(AssemblyName.GetAssemblyName(file)); } catch (Exception) { }
+            return domain.GetAssemblies().Where(a => !a.IsDynamic)
+                .SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); } });
         }
     }
 }

@@ -80,9 +80,7 @@ namespace RenleLix.NORSARIX.Runtime.Db
         public static bool Update(Guid providerUid, ITransformationProvider transform, IEnumerable<Type> entityTypes)
         {
             Locator.AddService<ITransformationProvider>(transform);
-            var types = AppDomain.CurrentDomain.GetAssemblies().Where(a => !a.IsDynamic)
-                .SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException e) { return e.Types.Where(t => t != null).ToArray(); } })
-                .Where(t => !t.IsAbstract).ToList();
+            var types = ComponentManager.Types().Where(t => !t.IsAbstract).ToList();
             var handlers = Create<DbUpdateHandler>(types).Where(h => h.ProviderUid == providerUid).ToList();
             var structures = Create<DbStructureExtension>(types).Where(s => s.ProviderUid == providerUid).ToList();
             foreach (var handler in handlers)
