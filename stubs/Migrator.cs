@@ -305,12 +305,16 @@ namespace RenleLix.NORSARIX.Runtime.Db.Migrator.Providers
         protected abstract bool CanRetryAfterException(Exception ex);
         public virtual bool IsUnrecoverableException(Exception ex) { return false; }
 
-        /// <summary>Runs work in a transaction of a new connection, again while the error allows a retry.</summary>
+        /// <summary>
+        /// Runs work in a transaction, again while the error allows a retry; after an
+        /// unrecoverable error the next attempt runs on a new connection.
+        /// </summary>
         public T ExecuteWithRetry<T>(Func<ITransformationProvider, T> work, int attempts)
         {
-            for (int attempt = 1; ; attempt++)
+            ITransformationProvider provider = this;
+            try
             {
-                using (var provider = CreateWithNewConnection())
+                for (int attempt = 1; ; attempt++)
                 {
                     try
                     {
@@ -322,9 +326,18 @@ namespace RenleLix.NORSARIX.Runtime.Db.Migrator.Providers
                     catch (Exception ex)
                     {
                         provider.Rollback();
-                        if (attempt >= attempts || IsUnrecoverableException(ex) || !CanRetryAfterException(ex)) throw;
+                        if (attempt >= attempts || !CanRetryAfterException(ex)) throw;
+                        if (IsUnrecoverableException(ex))
+                        {
+                            if (provider != this) provider.Dispose();
+                            provider = CreateWithNewConnection();
+                        }
                     }
                 }
+            }
+            finally
+            {
+                if (provider != this) provider.Dispose();
             }
         }
 

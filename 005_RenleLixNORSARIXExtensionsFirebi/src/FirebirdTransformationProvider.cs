@@ -318,7 +318,7 @@ namespace RenleLix.NORSARIX.Extensions.Firebird
         /// <returns>expression</returns>
         public override string BitAndExpression(string idcolumn, long mask)
         {
-            return string.Format("BIN_OR({0}, {1})", idcolumn, mask);
+            return string.Format("BIN_AND({0}, {1})", idcolumn, mask);
         }
 
         /// <summary>
@@ -398,6 +398,8 @@ namespace RenleLix.NORSARIX.Extensions.Firebird
                             + (
                                 string.Equals(columnType, "CHAR", StringComparison.OrdinalIgnoreCase) 
                                     ? string.Format("({0})  CHARACTER SET OCTETS", columnLength)
+                                    : string.Equals(columnType, "VARCHAR", StringComparison.OrdinalIgnoreCase)
+                                    ? string.Format("({0})", columnLength)
                                     : string.Empty
                             )
                             + (columnSubType != 0 
