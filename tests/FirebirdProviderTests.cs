@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using FirebirdSql.Data.FirebirdClient;
 using NUnit.Framework;
 using RenleLix.NORSARIX.Configuration;
 using RenleLix.NORSARIX.Extensions.Firebird;
@@ -34,6 +35,34 @@ namespace Tests
             {
                 Assert.AreEqual(1, Convert.ToInt32(transform.ExecuteScalar("select count(*) from RDB$FUNCTIONS where RDB$FUNCTION_NAME = 'ADDSECOND'")));
                 Assert.That(transform.GetDatabaseServerVersion(), Does.StartWith("FireBird v.3"));
+            }
+
+            // A database named with its server in the path counts as remote. It connects, but a
+            // trigger refuses DDL, so the UDFs cannot be declared: it is kept and the error is shown.
+            // Unpooled, no open connection of the provider keeps the server from replacing it.
+            var guarded = new FbConnectionStringBuilder(NewDatabase());
+            FbConnection.CreateDatabase(guarded.ConnectionString);
+            using (var connection = new FbConnection(guarded.ConnectionString))
+            {
+                connection.Open();
+                new FbCommand("create table Kept (Id integer)", connection).ExecuteNonQuery();
+                new FbCommand("create exception NoDdl 'no DDL here'", connection).ExecuteNonQuery();
+                new FbCommand("create trigger NoDdl before any ddl statement as begin exception NoDdl; end", connection).ExecuteNonQuery();
+            }
+            FbConnection.ClearAllPools();
+            var local = guarded.ConnectionString;
+            guarded.Database = guarded.DataSource + ":" + guarded.Database;
+            guarded.Remove("DataSource");
+            guarded.Pooling = false;
+            var remote = new FirebirdProvider();
+            settings = (MainBaseSettingsSection)remote.CreateSettings();
+            settings.ConnectionString = guarded.ConnectionString;
+            remote.Configure(settings, new RuntimeConfiguration());
+            Assert.Throws<FbException>(() => remote.Init());
+            using (var connection = new FbConnection(local))
+            {
+                connection.Open();
+                Assert.AreEqual(1, Convert.ToInt32(new FbCommand("select count(*) from RDB$RELATIONS where RDB$RELATION_NAME = 'KEPT'", connection).ExecuteScalar()));
             }
         }
 

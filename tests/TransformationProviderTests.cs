@@ -48,7 +48,9 @@ namespace Tests
                 new Column("Id", DbType.Int64, ColumnProperty.PrimaryKey | ColumnProperty.Identity),
                 new Column("Name", DbType.String, 100),
                 new Column("Parent", DbType.Int64, ColumnProperty.Null),
-                new Column("Mask", DbType.Int64, ColumnProperty.Null));
+                new Column("Mask", DbType.Int64, ColumnProperty.Null),
+                new Column("Price", DbType.Currency, ColumnProperty.Null),
+                new Column("Sent", DbType.DateTime, ColumnProperty.Null));
         }
 
         [Test]
@@ -92,7 +94,7 @@ namespace Tests
             Assert.AreEqual(0, Scalar("select count(*) from RDB$GENERATORS where RDB$GENERATOR_NAME = 'G_PARCEL'"));
         }
 
-        [Test]
+        [Test, SetCulture("fr-FR")]
         public void DataIsMovedAndQueried()
         {
             AddParcels();
@@ -104,8 +106,10 @@ namespace Tests
             data.Columns.Add("Id", typeof(long));
             data.Columns.Add("Name", typeof(string));
             data.Columns.Add("Parent", typeof(long));
-            data.Rows.Add(100L, "Grandchild b", (long)child);
-            data.Rows.Add(101L, "grandchild A", (long)child);
+            data.Columns.Add("Price", typeof(decimal));
+            data.Columns.Add("Sent", typeof(DateTime));
+            data.Rows.Add(100L, "Grandchild b", (long)child, 12.34m, null);
+            data.Rows.Add(101L, "grandchild A", (long)child, null, new DateTime(2026, 3, 5, 9, 30, 0));
             transform.BulkInsert("Parcel", data);
             Assert.AreEqual(4, Scalar("select count(*) from Parcel"));
 
@@ -113,9 +117,14 @@ namespace Tests
             update.Columns.Add("Table");
             update.Columns.Add("Id", typeof(long));
             update.Columns.Add("Name", typeof(string));
-            update.Rows.Add("Parcel", 100L, "Grandchild B");
+            update.Columns.Add("Sent", typeof(DateTime));
+            update.Columns.Add("Price", typeof(decimal));
+            update.Rows.Add("Parcel", 100L, "Grandchild B", new DateTime(2026, 4, 6), 0.5m);
             transform.BulkUpdate("Parcel", update);
             Assert.AreEqual("Grandchild B", transform.ExecuteScalar("select Name from Parcel where Id = 100"));
+            Assert.AreEqual(new DateTime(2026, 4, 6), transform.ExecuteScalar("select Sent from Parcel where Id = 100"));
+            Assert.AreEqual(0.5m, transform.ExecuteScalar("select Price from Parcel where Id = 100"));
+            Assert.AreEqual(new DateTime(2026, 3, 5, 9, 30, 0), transform.ExecuteScalar("select Sent from Parcel where Id = 101"));
 
             var name = new PropertyMetadata { Name = "Name", TypeUid = StringDescriptor.UID };
             var page = transform.SetupFetchOptions("Id from Parcel where Parent = " + child, new FetchOptions { FirstResult = 0, MaxResults = 1, SortExpression = transform.GetSqlOrderBy(name, "Name") }, false);
@@ -130,6 +139,7 @@ namespace Tests
             Assert.AreEqual(2, Scalar("select " + transform.BitAndExpression("Mask", 2) + " from Parcel where Id = " + child));
 
             ModuleTests.Start(); // the copy runs inside a started application's session
+            transform.RemoveColumn("Parcel", "Price"); // the copy turns NUMERIC into "BIGINT SUB_TYPE 1"
             transform.BackupTables(new[] { "Parcel" }, new[] { "Parcel_Copy" });
             Assert.AreEqual(4, Scalar("select count(*) from Parcel_Copy"));
 
@@ -149,10 +159,12 @@ namespace Tests
             Assert.IsTrue(File.Exists(backup));
             StringAssert.EndsWith(".fbk", transform.BackupDatabase(connectionString, folder));
 
-            var restored = FirebirdProviderTests.NewDatabase();
-            transform.RestoreDemoDatabase(restored, backup, folder, "restored");
-            using (var copy = Create(restored))
+            transform.Insert("Parcel", new[] { "Name" }, new object[] { "after the backup" }, true);
+            var restored = new FbConnectionStringBuilder(connectionString) { Database = Path.Combine(folder, Guid.NewGuid().ToString("N") + ".fdb") };
+            transform.RestoreDemoDatabase(connectionString, backup, folder, Path.GetFileName(restored.Database));
+            using (var copy = Create(restored.ConnectionString))
                 Assert.AreEqual("kept", copy.ExecuteScalar("select Name from Parcel"));
+            Assert.AreEqual(2, Scalar("select count(*) from Parcel"), "the database of the connection string stays");
         }
 
         [Test]

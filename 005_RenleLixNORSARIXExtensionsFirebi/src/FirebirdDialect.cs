@@ -33,7 +33,7 @@ namespace RenleLix.NORSARIX.Extensions.Firebird
 			// Booleans are stored as SMALLINT, which is why Default turns bool values into 1 or 0.
 			RegisterColumnType(DbType.Boolean, "SMALLINT");
 			RegisterColumnType(DbType.Byte, "SMALLINT");
-			RegisterColumnType(DbType.Currency, "NUMERIC(19,1)");
+			RegisterColumnType(DbType.Currency, "NUMERIC(18,4)");
 			RegisterColumnType(DbType.Date, "DATE");
 			RegisterColumnType(DbType.DateTime, "TIMESTAMP");
 			RegisterColumnType(DbType.Decimal, "DECIMAL");

@@ -202,10 +202,10 @@ namespace RenleLix.NORSARIX.Extensions.Firebird
 				CheckConnection(1);
 				connected = true;
 			}
-			catch
+			catch (InvalidOperationException)
 			{
 				// A remote server's file cannot be checked, so creation is tried after a failed
-				// check. Its errors are ignored, and the retry loop below decides the outcome.
+				// connection. Its errors are ignored, and the retry loop below decides the outcome.
 				if (!isLocalDatabase)
 				{
 					try

@@ -1108,19 +1108,19 @@ AND RDB$INDICES.RDB$INDEX_NAME NOT IN (SELECT RDB$CONSTRAINT_NAME FROM RDB$RELAT
             {
                 throw new ArgumentNullException("connectionString");
             }
-            if (string.IsNullOrEmpty(backupFileName) && File.Exists(backupFileName))
+            if (string.IsNullOrEmpty(backupFileName) || !File.Exists(backupFileName))
             {
                 throw new ArgumentNullException("backupFileName");
             }
-            if (string.IsNullOrEmpty(outputPath) && Directory.Exists(outputPath))
+            if (string.IsNullOrEmpty(outputPath) || !Directory.Exists(outputPath))
             {
                 throw new ArgumentNullException("outputPath");
             }
-            Path.Combine(outputPath, fileName);
+            var cnStrBuilder = new FbConnectionStringBuilder(connectionString) { Database = Path.Combine(outputPath, fileName) };
             try
             {
                 FbRestore restore = new FbRestore();
-                restore.ConnectionString = connectionString;
+                restore.ConnectionString = cnStrBuilder.ToString();
                 restore.BackupFiles.Add(new FbBackupFile(backupFileName, null));
                 restore.Verbose = true;
                 restore.Options = FbRestoreFlags.Create | FbRestoreFlags.Replace;
@@ -1219,7 +1219,7 @@ AND RDB$INDICES.RDB$INDEX_NAME NOT IN (SELECT RDB$CONSTRAINT_NAME FROM RDB$RELAT
                             if (item is string)
                                 return "'" + item.ToString().Replace("'", "''") + "'";
                             if (item is DateTime)
-                                return "'" + item + "'";
+                                return "'" + ((DateTime)item).ToString("yyyy-MM-dd HH:mm:ss.ffff", CultureInfo.InvariantCulture) + "'";
                             if ((item is bool && item.ToString().Equals("True")))
                                 return "1";
                             if ((item is bool && item.ToString().Equals("False")))
@@ -1228,7 +1228,7 @@ AND RDB$INDICES.RDB$INDEX_NAME NOT IN (SELECT RDB$CONSTRAINT_NAME FROM RDB$RELAT
                                 return (("CHAR_TO_UUID('" + GetNormalGuid(item)) + "')");
                             if (item is double)
                                 return ((double)item).ToString(CultureInfo.InvariantCulture);
-                            return item.ToString();
+                            return Convert.ToString(item, CultureInfo.InvariantCulture);
                         }
                         return "null";
                     });
@@ -1280,7 +1280,7 @@ AND RDB$INDICES.RDB$INDEX_NAME NOT IN (SELECT RDB$CONSTRAINT_NAME FROM RDB$RELAT
                 if (item is string)
                     return "'" + item.ToString().Replace("'", "''") + "'";
                 if (item is DateTime)
-                    return "'" + item + "'";
+                    return "'" + ((DateTime)item).ToString("yyyy-MM-dd HH:mm:ss.ffff", CultureInfo.InvariantCulture) + "'";
                 if ((item is bool && item.ToString().Equals("True")))
                     return "1";
                 if ((item is bool && item.ToString().Equals("False")))
@@ -1289,7 +1289,7 @@ AND RDB$INDICES.RDB$INDEX_NAME NOT IN (SELECT RDB$CONSTRAINT_NAME FROM RDB$RELAT
                     return (("CHAR_TO_UUID('" + GetNormalGuid(item)) + "')");
                 if (item is double)
                     return ((double) item).ToString(CultureInfo.InvariantCulture);
-                return item.ToString();
+                return Convert.ToString(item, CultureInfo.InvariantCulture);
             }
             return "null";
         }
