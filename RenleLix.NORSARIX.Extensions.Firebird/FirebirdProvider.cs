@@ -52,9 +52,7 @@ namespace RenleLix.NORSARIX.Extensions.Firebird
 			{
 				// Recomputed on every read, so a change to the settings section shows up in the
 				// next connection.
-				string connectionStringFromSettings = fbSettings.ConnectionString;
-				string result = UpdateConnectionString(connectionStringFromSettings);
-				return result;
+				return UpdateConnectionString(fbSettings.ConnectionString);
 			}
 		}
 		/// <summary>
@@ -80,8 +78,7 @@ namespace RenleLix.NORSARIX.Extensions.Firebird
 				// Matches the charset default in FirebirdConnectionSettings.
 				connectionStringBuilder.Charset = "UNICODE_FSS";
 			}
-			string connectionString = connectionStringBuilder.ToString();
-			return connectionString;
+			return connectionStringBuilder.ToString();
 		}
 
 		public override string DataProviderName { get { return "Firebird"; } }
@@ -98,7 +95,7 @@ namespace RenleLix.NORSARIX.Extensions.Firebird
 			// metadata name when si is null.
 			var propertyProjection =
 				!string.IsNullOrEmpty(entityName) && rs != null
-				? rs.GetTypeByUid((metadata).Uid, true).PropertyProjection(entityName, si, true, out refColumnName,
+				? rs.GetTypeByUid(metadata.Uid, true).PropertyProjection(entityName, si, true, out refColumnName,
 																   out refEntityMetadata, out epm)
 				: Projections.Property(si ?? propertyMetadata.Name);
 

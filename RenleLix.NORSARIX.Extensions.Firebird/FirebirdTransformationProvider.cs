@@ -29,7 +29,7 @@ namespace RenleLix.NORSARIX.Extensions.Firebird
     /// </summary>
     public partial class FirebirdTransformationProvider : TransformationProvider
     {
-        #region Declaraions
+        #region Declarations
 
         /// <summary>
         /// Database UID for registration as NORSARIX extension
@@ -111,8 +111,7 @@ namespace RenleLix.NORSARIX.Extensions.Firebird
             {
                 return false;
             }
-            var pgError = fbException as FbException;
-            if (pgError == null || (pgError.ErrorCode != DeadlockErrorNumber && pgError.ErrorCode != LockingErrorNumber && pgError.ErrorCode != UpdateConflictErrorNumber))
+            if (fbException.ErrorCode != DeadlockErrorNumber && fbException.ErrorCode != LockingErrorNumber && fbException.ErrorCode != UpdateConflictErrorNumber)
             {
                 return false;
             }
@@ -258,8 +257,8 @@ namespace RenleLix.NORSARIX.Extensions.Firebird
                 || propertyMetadata.TypeUid == UrlDescriptor.UID
                 || propertyMetadata.TypeUid == HtmlStringDescriptor.UID)
             {
-                var orderExpressin = "lower(cast(substring({0} from 1 for 100) as varchar(255)))";
-                return string.Format(orderExpressin, columnName);
+                var orderExpression = "lower(cast(substring({0} from 1 for 100) as varchar(255)))";
+                return string.Format(orderExpression, columnName);
             }
             return columnName;
         }
@@ -1182,8 +1181,7 @@ AND RDB$INDICES.RDB$INDEX_NAME NOT IN (SELECT RDB$CONSTRAINT_NAME FROM RDB$RELAT
             res += guidstr.Substring(13, 1);
             res += guidstr.Substring(16, 2) + guidstr.Substring(14, 2);
             res += guidstr.Substring(18);
-            var normalGuid = new Guid(res);
-            return normalGuid;
+            return new Guid(res);
         }
 
         /// <summary>
@@ -1214,18 +1212,18 @@ AND RDB$INDICES.RDB$INDEX_NAME NOT IN (SELECT RDB$CONSTRAINT_NAME FROM RDB$RELAT
                     DataRow dr = data.Rows[i];
                     var itemsQ = Array.ConvertAll(dr.ItemArray, item =>
                     {
-                        if (item != (object)DBNull.Value)
+                        if (item != DBNull.Value)
                         {
                             if (item is string)
                                 return "'" + item.ToString().Replace("'", "''") + "'";
                             if (item is DateTime)
                                 return "'" + ((DateTime)item).ToString("yyyy-MM-dd HH:mm:ss.ffff", CultureInfo.InvariantCulture) + "'";
-                            if ((item is bool && item.ToString().Equals("True")))
+                            if (item is bool && item.ToString().Equals("True"))
                                 return "1";
-                            if ((item is bool && item.ToString().Equals("False")))
+                            if (item is bool && item.ToString().Equals("False"))
                                 return "0";
                             if (item is Guid)
-                                return (("CHAR_TO_UUID('" + GetNormalGuid(item)) + "')");
+                                return "CHAR_TO_UUID('" + GetNormalGuid(item) + "')";
                             if (item is double)
                                 return ((double)item).ToString(CultureInfo.InvariantCulture);
                             return Convert.ToString(item, CultureInfo.InvariantCulture);
@@ -1275,18 +1273,18 @@ AND RDB$INDICES.RDB$INDEX_NAME NOT IN (SELECT RDB$CONSTRAINT_NAME FROM RDB$RELAT
         /// <returns>SQL literal</returns>
         private static string ToSqlValue(object item)
         {
-            if (item != (object) DBNull.Value)
+            if (item != DBNull.Value)
             {
                 if (item is string)
                     return "'" + item.ToString().Replace("'", "''") + "'";
                 if (item is DateTime)
                     return "'" + ((DateTime)item).ToString("yyyy-MM-dd HH:mm:ss.ffff", CultureInfo.InvariantCulture) + "'";
-                if ((item is bool && item.ToString().Equals("True")))
+                if (item is bool && item.ToString().Equals("True"))
                     return "1";
-                if ((item is bool && item.ToString().Equals("False")))
+                if (item is bool && item.ToString().Equals("False"))
                     return "0";
                 if (item is Guid)
-                    return (("CHAR_TO_UUID('" + GetNormalGuid(item)) + "')");
+                    return "CHAR_TO_UUID('" + GetNormalGuid(item) + "')";
                 if (item is double)
                     return ((double) item).ToString(CultureInfo.InvariantCulture);
                 return Convert.ToString(item, CultureInfo.InvariantCulture);
