@@ -288,7 +288,7 @@ namespace RenleLix.NORSARIX.Extensions.Firebird
                 throw new Exception(SR.T("Колонка {1} в таблице {0} не существует", tableName, nameColumnName));
             }
             long parentIdV = parentId ?? 0;
-            string rt =
+            string queryTemplate =
                 @"WITH recursive Rec(Id, Lvl) as (
      SELECT tLvl0.{0}, 0 lvl
      FROM {2} tLvl0 " + (parentId == null ? "WHERE tLvl0.{1} is NULL " : "WHERE tLvl0.{1} = {4} ")
@@ -298,7 +298,7 @@ namespace RenleLix.NORSARIX.Extensions.Firebird
      INNER JOIN Rec on Rec.{0} = tLvl1.{1} ) " +
      (!string.IsNullOrWhiteSpace(nameColumnName) ? "SELECT tM.{0}, tM.{5} " : "SELECT tM.{0} ")
      + @"FROM {2} tM WHERE tM.{0} in ( SELECT Id FROM Rec WHERE Lvl >= {6} and Lvl < {3} )";
-            string result = string.Format(rt, 
+            string result = string.Format(queryTemplate, 
                 Dialect.QuoteIfNeeded("Id"),
                 Dialect.QuoteIfNeeded(parentColumnName),
                 Dialect.QuoteIfNeeded(tableName),
